@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class instalujDaneMulti : MonoBehaviour
+{
+	public string nazwaWybranejBroni;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class strzelanieZrobota_multi : MonoBehaviour
+{
+	public Transform robot;
+}
