@@ -95,6 +95,7 @@ public static class Scenes
         shop.audioSource = panel.AddComponent<AudioSource>();
         shop.clips = new[] { new AudioClip { name = "click" }, new AudioClip { name = "buy" } };
         shop.chooseCharacter = chooser;
+        Engine.Run(Time.deltaTime);
         return shop;
     }
 
@@ -131,6 +132,7 @@ public static class Scenes
         Player();
         var me = PhotonNetwork.Instantiate("player", Vector3.zero, Quaternion.identity, 0);
         me.name = "player";
+        Engine.Run(Time.deltaTime);
         return me;
     }
 
@@ -163,7 +165,7 @@ public static class Scenes
         var models = new GameObject[2];
         for (int i = 0; i < models.Length; i++)
         {
-            models[i] = Make("character" + i, active: false);
+            models[i] = Prefab("character" + i);
             models[i].AddComponent<Animator>();
             // The bone path that the weapon set hangs from.
             Transform bone = models[i].transform;
@@ -173,7 +175,7 @@ public static class Scenes
                 bone = bone.GetChild(k);
             }
         }
-        var weapons = Make("weaponSet", active: false);
+        var weapons = Prefab("weaponSet");
         for (int i = 0; i < 4; i++) Make("weapon" + i, weapons.transform, active: false);
 
         var p = Prefab("player");
@@ -326,8 +328,8 @@ public static class Host
         foreach (Transform t in parent)
         {
             string p = path + t.gameObject.name, d = Describe(t.gameObject);
-            if (d != "" || t.childCount == 0) sb.AppendLine($"  {p}{(t.gameObject.activeInHierarchy ? "" : " (hidden)")}:{d}");
-            Dump(t, p + "/", sb);
+            if (d != "" || t.childCount == 0 || !t.gameObject.activeSelf) sb.AppendLine($"  {p}{(t.gameObject.activeInHierarchy ? "" : " (hidden)")}:{d}");
+            if (t.gameObject.activeSelf) Dump(t, p + "/", sb);
         }
     }
 

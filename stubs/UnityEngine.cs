@@ -196,10 +196,10 @@ namespace UnityEngine
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
-        /// <summary>The first live object of that name, active ones first (the host looks objects
-        /// up by name with it).</summary>
+        /// <summary>The first object of that name in the scene, active ones first (the host looks
+        /// objects up by name with it).</summary>
         public static GameObject Find(string name) =>
-            all.Where(g => g.name == name).OrderBy(g => !g.activeInHierarchy).FirstOrDefault();
+            all.Where(g => g.name == name && !Resources.Holds(g.transform)).OrderBy(g => !g.activeInHierarchy).FirstOrDefault();
 
         internal void Remove()
         {
@@ -588,6 +588,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => assets.TryGetValue(path, out var a) ? (T)a : null;
         /// <summary>The host registers what a Resources folder would hold.</summary>
         public static void Add(string path, Object asset) => assets[path] = asset;
+        internal static bool Holds(Transform t) => t.parent != null ? Holds(t.parent) : assets.ContainsValue(t.gameObject);
     }
 }
 
