@@ -134,6 +134,7 @@ public static class PhotonNetwork
         room.customProperties.Merge(properties);
         connectionState = ConnectionState.Connected;
         sent.Clear();
+        views = 0;
     }
 
     /// <summary>Host side: another player joins.</summary>

@@ -350,10 +350,11 @@ namespace UnityEngine
         {
             // A coroutine that yields null goes on in the next frame, one that waits for seconds in
             // the first frame at or after that time.
-            var due = coroutines.Where(c => c.wait is WaitUntil u ? u.done() : c.wait == null ? Time.time > c.until + 0.0001f : Time.time >= c.until - 0.0001f).ToList();
+            float half = Time.deltaTime / 2;
+            var due = coroutines.Where(c => c.wait is WaitUntil u ? u.done() : c.wait == null ? Time.time > c.until + half : Time.time >= c.until - half).ToList();
             foreach (var c in due) { coroutines.Remove(c); if (!destroyed && gameObject.activeInHierarchy) Step(c.it); }
             for (int i = 0; i < invokes.Count; i++)
-                if (Time.time >= invokes[i].next - 0.0001f)
+                if (Time.time >= invokes[i].next - half)
                 {
                     invokes[i] = (invokes[i].name, invokes[i].next + invokes[i].rate, invokes[i].rate);
                     Engine.Send(this, invokes[i].name);
@@ -400,12 +401,15 @@ namespace UnityEngine
             foreach (var b in bs) if (b && b.enabled && b.gameObject.activeInHierarchy) Send(b, name);
         }
 
+        static double clock;
+
         /// <summary>Runs frames of Time.deltaTime for that many seconds (at least one frame).</summary>
         public static void Run(float seconds)
         {
             for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds / Time.deltaTime)); i++)
             {
-                Time.time += Time.deltaTime;
+                clock += Time.deltaTime;
+                Time.time = (float)clock;
                 foreach (var b in Behaviours()) b.Begin();
                 Physics.Step();
                 Each("FixedUpdate", Behaviours());
