@@ -23,7 +23,7 @@ public static class Program
         for (string line; (line = Console.ReadLine()) != null;)
         {
             try { Console.Write(Host.Run(line)); }
-            catch (Exception e) { Console.WriteLine("error: " + e); }
+            catch (Exception e) { Console.WriteLine("error: " + e.Message); }
         }
     }
 }
