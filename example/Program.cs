@@ -271,10 +271,9 @@ public static class Host
     {
         var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0) return "";
-        string rest = string.Join(" ", w.Skip(1));
         switch (w[0])
         {
-            case "show": return Show(rest);
+            case "show": return Show(string.Join(" ", w.Skip(1)));
             case "wait": Engine.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); return Sent();
             case "axis": CnInputManager.SetAxis(string.Join(" ", w[1..^1]), float.Parse(w[^1], CultureInfo.InvariantCulture)); break;
             case "join": Scenes.Join(w[1]); break;

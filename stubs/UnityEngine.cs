@@ -213,7 +213,7 @@ namespace UnityEngine
 
         internal GameObject Copy(Dictionary<Object, Object> map)
         {
-            var go = new GameObject(name) { tag = tag, activeSelf = false };
+            var go = new GameObject(name) { tag = tag };
             if (transform is RectTransform) go.AddComponent<RectTransform>();
             map[this] = go;
             map[transform] = go.transform;
