@@ -447,7 +447,7 @@ namespace UnityEngine
     /// there is none; boxes are axis-aligned and centred on their object.</summary>
     static class Physics
     {
-        const float gravity = 9.81f, skin = 0.01f;
+        internal const float gravity = 9.81f, skin = 0.01f;
 
         /// <summary>The highest solid box outside self that lies under the point, no higher than fromY.</summary>
         internal static BoxCollider Floor(Transform self, Vector3 p, float fromY) =>
@@ -456,10 +456,11 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (var rb in Engine.Live<Rigidbody>()) rb.Step(gravity, skin);
+            foreach (var rb in Engine.Live<Rigidbody>()) rb.Step();
+            var triggers = Engine.Live<BoxCollider>().Where(b => b.isTrigger && b.enabled).ToList();
             foreach (var cc in Engine.Live<CharacterController>().Where(c => c.enabled))
             {
-                var inside = Engine.Live<BoxCollider>().Where(b => b.isTrigger && b.enabled && b.Contains(cc.transform.position, true)).ToList();
+                var inside = triggers.Where(b => b.Contains(cc.transform.position, true)).ToList();
                 foreach (var b in cc.triggers.Except(inside).ToList()) Tell(b.gameObject, "OnTriggerExit", cc);
                 foreach (var b in inside.Except(cc.triggers)) Tell(b.gameObject, "OnTriggerEnter", cc);
                 cc.triggers = inside;
@@ -482,14 +483,14 @@ namespace UnityEngine
             if (!enabled) return;
             Vector3 p = transform.position + motion;
             var floor = Physics.Floor(transform, p, transform.position.y);
-            isGrounded = floor != null && p.y <= floor.top + 0.01f;
+            isGrounded = floor != null && p.y <= floor.top + Physics.skin;
             if (isGrounded) p.y = Math.Max(p.y, floor.top);
             transform.position = p;
         }
 
         public bool SimpleMove(Vector3 speed)
         {
-            Move(new Vector3(speed.x, -9.81f, speed.z) * Time.deltaTime);
+            Move(new Vector3(speed.x, -Physics.gravity, speed.z) * Time.deltaTime);
             return isGrounded;
         }
     }
@@ -506,20 +507,20 @@ namespace UnityEngine
 
         public void MovePosition(Vector3 p) => transform.position = p;
 
-        internal void Step(float gravity, float skin)
+        internal void Step()
         {
             Vector3 p = transform.position;
             float from = float.IsNaN(lastY) ? p.y : lastY;
             if (!isKinematic)
             {
-                fall = (fall + gravity * Time.deltaTime) / (1 + drag * Time.deltaTime);
+                fall = (fall + Physics.gravity * Time.deltaTime) / (1 + drag * Time.deltaTime);
                 p.y -= fall * Time.deltaTime;
             }
             var floor = Physics.Floor(transform, p, from);
             if (!isKinematic && floor != null && p.y < floor.top) { p.y = floor.top; fall = 0; }
             transform.position = p;
             lastY = p.y;
-            var touch = floor != null && Math.Abs(p.y - floor.top) <= skin ? floor : null;
+            var touch = floor != null && Math.Abs(p.y - floor.top) <= Physics.skin ? floor : null;
             if (touch == contact) return;
             if (contact != null) Physics.Tell(gameObject, "OnCollisionExit", new Collision { collider = contact });
             if (touch != null) Physics.Tell(gameObject, "OnCollisionEnter", new Collision { collider = touch });
