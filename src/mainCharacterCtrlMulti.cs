@@ -396,6 +396,7 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
     [PunRPC]
     void graczDostalOdInnegoGracza(object id)
     {
+        if (hpWartosc <= 0) return;
         int ilePunktow = Random.Range(5, 10);
         hpWartosc = hpWartosc - ilePunktow;
         hp.text = hpWartosc.ToString() + " HP";
@@ -481,7 +482,7 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
             }
             else if (m == "2")
             {
-                if (transform.tag == "Player")
+                if (transform.tag == "Player" && PhotonPlayer.Find(idInt) != null)
                 {
                     Hashtable roomProps = PhotonNetwork.room.customProperties;
                     int red = (int)roomProps[PhotonPlayer.Find(idInt).name + "_name"];
@@ -508,13 +509,13 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
     [PunRPC]
     void zniszczColl(int idOfPlayer)
     {
-        if (bc == true)
+        if (bc == true && idOfPlayer == PhotonNetwork.player.ID)
         {
             pv.RPC("aktualnijStats", PhotonPlayer.Find(idOfPlayer));   
         }
 
+        if (bc == true) StartCoroutine("zniszczIodbuduj");
         Destroy(bc);
-        StartCoroutine("zniszczIodbuduj");
 
     }
 
@@ -531,6 +532,7 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
         if (bc == true)
         {
             Destroy(bc);    
+            StartCoroutine("zniszczIodbuduj");
         }
 
     }
@@ -760,6 +762,7 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
     }
     void OnPhotonCustomRoomPropertiesChanged()
     {
+        if (!pv.isMine || timeout.gameObject.activeSelf) return;
         wynik = PhotonNetwork.room.customProperties;
         var m = (string)wynik["m"];
 

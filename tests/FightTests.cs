@@ -70,6 +70,7 @@ public class FightTests
         me = Room("1");
         Do("join bob");
         Kill(me, "graczDostalOdInnegoGracza 2");
+        Do("rpc player graczDostalOdInnegoGracza 2");
         Assert.Equal(1, PhotonNetwork.room.customProperties["blue"]);
         Assert.Equal("BLUE", Text(me.plusOne.transform, 1));
         Do("wait 4.1");
@@ -84,18 +85,26 @@ public class FightTests
         Do("wait 5");
         Kill(me, "graczDostalOdInnegoGracza 2");
         Assert.Equal(2, PhotonNetwork.room.customProperties["bob_name"]);
+        // A grenade names no killer: nobody scores, and the player still respawns.
+        Do("wait 5");
+        Kill(me, "dostalZGranata");
+        Do("wait 5");
+        Assert.Equal("100 HP", me.hp.text);
+        Assert.Equal(2, PhotonNetwork.room.customProperties["bob_name"]);
     }
 
     [Fact]
-    public void ATeamReachingTheScoreOrLeadingAtTheEndWinsAndTheRoomIsLeft()
+    public void ATeamOrPlayerReachingTheScoreOrLeadingAtTheEndWinsOnceAndTheRoomIsLeft()
     {
         var me = Room("1");
         var bob = Scenes.Join("bob").GetComponent<mainCharacterCtrlMulti>();
-        Do("state bob 0 bob 1 3 4 0");
+        Scenes.Join("carl");
+        Do("state bob 0 bob 1 3 4 0", "state carl 0 carl 0 3 4 0");
         for (int i = 1; i < me.SCORE; i++) { Kill(bob, "graczDostalOdInnegoGracza 1"); Do("wait 5"); }
         Assert.False(me.timeout.gameObject.activeSelf);
         Kill(bob, "graczDostalOdInnegoGracza 1");
         Assert.Equal("RED TEAM HAS WON THE MATCH", Text(me.timeout, 1));
+        PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "koniecGry", true } });
         Assert.Equal(1, PlayerPrefs.GetInt("won"));
         Do("wait 5");
         Assert.Equal("stats", SceneManager.GetActiveScene().name);
@@ -109,6 +118,14 @@ public class FightTests
         Assert.Equal(1, PlayerPrefs.GetInt("won"));
         Do("wait 5");
         Assert.Equal("stats", SceneManager.GetActiveScene().name);
+
+        me = Room("2");
+        Do("join bob");
+        PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "ann_name", 1 }, { "dlaKogoPkt", "ann" } });
+        for (int i = 0; i < 2; i++) PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "koniecGry", true } });
+        Assert.Equal("ann HAS WON THE MATCH", Text(me.timeout, 1));
+        Assert.Equal(1, PlayerPrefs.GetInt("won"));
+        Assert.Equal(2, me.wyniki.Count);
     }
 
     [Fact]
@@ -116,6 +133,9 @@ public class FightTests
     {
         Room("1");
         var bob = Scenes.Join("bob");
+        Scenes.Join("carl");
+        // Carl's kill: his own client credits him.
+        Assert.Equal("", Do("rpc bob zniszczColl 3", "wait 5"));
         PlayerPrefs.SetInt("exp", 90);
         Do("rpc bob zniszczColl 1");
         Assert.InRange(PlayerPrefs.GetInt("expGained"), 5, 14);
@@ -131,5 +151,9 @@ public class FightTests
         Do("rpc bob zniszczColl 1");
         Assert.Equal(1, PlayerPrefs.GetInt("lvlOfPlayer"));
         Assert.Equal(0, PlayerPrefs.GetInt("exp"));
+        Do("wait 5", "rpc bob zniszczCollBot");
+        Assert.Null(bob.GetComponent<BoxCollider>());
+        Do("wait 5");
+        Assert.NotNull(bob.GetComponent<BoxCollider>());
     }
 }
