@@ -163,7 +163,7 @@ public class carSetup : Photon.PunBehaviour
                 {
                     t.SetActive(true);
                 }
-                ((Transform)mchcm.celownik).localPosition = Vector3.zero;
+                mchcm.celownik.localPosition = Vector3.zero;
                 mchcm.strzelanieZrobota.SetActive(false);
                 ct.chCtrl.enabled = false;
                 mchcm.cam.transform.parent.GetComponent<Examples.Scenes.TouchpadCamera.RotateCamera>().obrotPostaci = mchcm.transform;
@@ -180,7 +180,7 @@ public class carSetup : Photon.PunBehaviour
                 }
 
                 vc.enabled = false;
-                ((Transform)mchcm.celownik).localPosition = Vector3.zero;
+                mchcm.celownik.localPosition = Vector3.zero;
                 mchcm.strzelanieZczolgu.SetActive(false);
                 mchcm.cam.transform.parent.GetComponent<Examples.Scenes.TouchpadCamera.RotateCamera>().obrotPostaci = mchcm.transform;
                 mchcm.joystick.SetActive(true);

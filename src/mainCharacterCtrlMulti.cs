@@ -143,7 +143,7 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
 
 
             PhotonPlayer player = PhotonNetwork.player;
-            ExitGames.Client.Photon.Hashtable myCustomProperties = new ExitGames.Client.Photon.Hashtable();
+            Hashtable myCustomProperties = new Hashtable();
 
             if (PhotonNetwork.room.customProperties.ContainsKey("red") == false)
             {
@@ -554,7 +554,6 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
         }
 
    
-        int randomInt2 = Random.Range(1, 10);
 
        
 
