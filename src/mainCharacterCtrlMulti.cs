@@ -464,7 +464,7 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
                     blue++;
                     roomProps["blue"] = blue;
                     roomProps["dlaKogoPkt"] = 1;
-                    PhotonNetwork.room.SetCustomProperties(roomProperties);
+                    PhotonNetwork.room.SetCustomProperties(roomProps);
 
                 }
                 else
@@ -485,9 +485,9 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
                 if (transform.tag == "Player" && PhotonPlayer.Find(idInt) != null)
                 {
                     Hashtable roomProps = PhotonNetwork.room.customProperties;
-                    int red = (int)roomProps[PhotonPlayer.Find(idInt).name + "_name"];
-                    red++;
-                    roomProps[PhotonPlayer.Find(idInt).name + "_name"] = red;
+                    int punkty = (int)roomProps[PhotonPlayer.Find(idInt).name + "_name"];
+                    punkty++;
+                    roomProps[PhotonPlayer.Find(idInt).name + "_name"] = punkty;
                     roomProps["dlaKogoPkt"] = PhotonPlayer.Find(idInt).name;
                     PhotonNetwork.room.SetCustomProperties(roomProps);
                     transform.tag = "Untagged";
@@ -813,10 +813,10 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
                     timeout.gameObject.SetActive(true);
                     timeout.GetChild(0).gameObject.SetActive(false);
                     Text timeoutTxt = timeout.GetChild(1).GetComponent<Text>();
-                    string enemyNick = wyniki[indexOfMaxValue];
-                    timeoutTxt.text = enemyNick.Remove(enemyNick.Length - 5) + " HAS WON THE MATCH";
+                    string winnerKey = wyniki[indexOfMaxValue];
+                    timeoutTxt.text = winnerKey.Remove(winnerKey.Length - 5) + " HAS WON THE MATCH";
                     timeoutTxt.color = Color.red;
-                    if (enemyNick == PhotonNetwork.playerName + "_name")
+                    if (winnerKey == PhotonNetwork.playerName + "_name")
                     {
                         PlayerPrefs.SetInt("won", PlayerPrefs.GetInt("won") + 1);
                     }
