@@ -509,12 +509,12 @@ public class mainCharacterCtrlMulti : Photon.PunBehaviour
     [PunRPC]
     void zniszczColl(int idOfPlayer)
     {
-        if (bc == true && idOfPlayer == PhotonNetwork.player.ID)
+        if (bc == true)
         {
-            pv.RPC("aktualnijStats", PhotonPlayer.Find(idOfPlayer));   
+            if (idOfPlayer == PhotonNetwork.player.ID) pv.RPC("aktualnijStats", PhotonPlayer.Find(idOfPlayer));
+            StartCoroutine("zniszczIodbuduj");
         }
 
-        if (bc == true) StartCoroutine("zniszczIodbuduj");
         Destroy(bc);
 
     }
